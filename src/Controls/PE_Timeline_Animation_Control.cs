@@ -75,19 +75,17 @@ namespace ZenriVel.PixelEditor.Controls
 		{
 			base.OnPaint(e);
 			Graphics g = e.Graphics;
-			using (Brush back = new SolidBrush(TimelineBackColor))
-			{
-				g.FillRectangle(back, 0, 0, Width, TimelineHeight);
-			}
 			// Labels go every labelSeconds so that they don't overlap; ticks go every second.
 			int labelSeconds = 1;
 			while (labelSeconds * 100 * m_PixelsPerCentisecond < 40)
 			{
 				labelSeconds *= 2;
 			}
-			using (Pen marker = new Pen(MarkerColor))
+			using (Brush back = new SolidBrush(TimelineBackColor))
 			using (Brush text = new SolidBrush(MarkerColor))
+			using (Pen marker = new Pen(MarkerColor))
 			{
+				g.FillRectangle(back, 0, 0, Width, TimelineHeight);
 				for (int sec = 0; sec * 100 <= m_TotalCentiseconds; sec++)
 				{
 					float x = sec * 100 * m_PixelsPerCentisecond;
@@ -97,14 +95,10 @@ namespace ZenriVel.PixelEditor.Controls
 						g.DrawString((sec / 60) + ":" + (sec % 60).ToString("00"), Font, text, x, 0);
 					}
 				}
-			}
-			if (!String.IsNullOrEmpty(m_UserMessage))
-			{
-				// the message goes over the band, on the band's colour
-				RectangleF box = new RectangleF(new PointF(Width / 3, 0), g.MeasureString(m_UserMessage, Font));
-				using (Brush back = new SolidBrush(TimelineBackColor))
-				using (Brush text = new SolidBrush(MarkerColor))
+				if (!String.IsNullOrEmpty(m_UserMessage))
 				{
+					// the message goes over the band, on the band's colour
+					RectangleF box = new RectangleF(new PointF(Width / 3, 0), g.MeasureString(m_UserMessage, Font));
 					g.FillRectangle(back, box);
 					g.DrawString(m_UserMessage, Font, text, box.Location);
 				}
