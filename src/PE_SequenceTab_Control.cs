@@ -725,7 +725,7 @@ namespace ZenriVel.PixelEditor
 				// Each track that needs recalculation gets its own task, so tracks compute in
 				// parallel on pool threads; the sequence's cancellation token can stop tasks that
 				// have not started yet.
-				Task task = Task.Factory.StartNew(() => col.CalcIntensities(), m_seq.CancellationToken);
+				Task task = Task.Factory.StartNew(() => col.CalcIntensities(), m_seq.CancellationToken, TaskCreationOptions.None, TaskScheduler.Default);
 				tasks.Add(task);
 			}
 

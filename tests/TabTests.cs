@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 using Microsoft.Win32;
@@ -112,6 +113,16 @@ namespace ZenriVel.PixelEditor.Tests
 			Field<ListBox>(tab, "ListBoxProps").Items.Clear();
 			Field<EventHandler>(seq, "PropListUpdated")(seq, EventArgs.Empty);
 			Assert.Equal(3, Field<ListBox>(tab, "ListBoxProps").Items.Count);
+
+			// a restart from the UI continuation still calculates on the pool, with the loop not run
+			SeqEventCollectionBase track = seq.Tracks[0];
+			typeof(SeqEventCollectionBase).GetProperty("NeedsRecalc").SetValue(track, true);
+			new Task(() => Call(tab, "BackgroundCalcIntensities")).RunSynchronously(TaskScheduler.FromCurrentSynchronizationContext());
+			for (int i = 0; i < 300 && track.NeedsRecalc; i++)
+			{
+				Thread.Sleep(10);
+			}
+			Assert.False(track.NeedsRecalc);
 		}
 
 		[Fact]
