@@ -10,7 +10,7 @@ namespace ZenriVel.PixelEditor.Controls
 		{
 		}
 
-		public Image Image
+		public new Image Image
 		{
 			get { return ((PictureBox)Control).Image; }
 			set { ((PictureBox)Control).Image = value; }
