@@ -12,18 +12,3 @@ namespace ZenriVel.PixelEditor.Core
 		Stopped
 	}
 }
-
-namespace ZenriVel.PixelEditor
-{
-	public interface IPropPlayback
-	{
-	}
-
-	public class rgbEffectsMixClass
-	{
-	}
-
-	public class VisualEffectsMenuItem : System.Windows.Forms.ToolStripMenuItem
-	{
-	}
-}

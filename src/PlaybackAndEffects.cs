@@ -1,0 +1,14 @@
+namespace ZenriVel.PixelEditor
+{
+	public interface IPropPlayback
+	{
+	}
+
+	public class rgbEffectsMixClass
+	{
+	}
+
+	public class VisualEffectsMenuItem : System.Windows.Forms.ToolStripMenuItem
+	{
+	}
+}
